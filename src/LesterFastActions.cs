@@ -160,7 +160,7 @@ namespace LesterFastActions
 			{
 				foreach(Vehicle v in World.GetAllVehicles(boatList.ToArray()))
 				{
-					if(v != null && World.GetDistance(v.Position,Game.Player.Character.Position) <= this.varFindBoatMaxDistance)
+					if(v != null && v != Game.Player.Character.CurrentVehicle && World.GetDistance(v.Position,Game.Player.Character.Position) <= this.varFindBoatMaxDistance)
 					{
 						isFound = true;
 						findedBoat = v;
@@ -226,7 +226,7 @@ namespace LesterFastActions
 			{
 				foreach(Vehicle v in World.GetAllVehicles(planeList.ToArray()))
 				{
-					if(v != null && World.GetDistance(v.Position,Game.Player.Character.Position) <= this.varFindPlaneMaxDistance)
+					if(v != null && v != Game.Player.Character.CurrentVehicle && World.GetDistance(v.Position,Game.Player.Character.Position) <= this.varFindPlaneMaxDistance)
 					{
 						isFound = true;
 						findedPlane = v;
@@ -290,7 +290,7 @@ namespace LesterFastActions
 			{
 				foreach(Vehicle v in World.GetAllVehicles(heliList.ToArray()))
 				{
-					if(v != null && World.GetDistance(v.Position,Game.Player.Character.Position) <= this.varFindHeliMaxDistance)
+					if(v != null && v != Game.Player.Character.CurrentVehicle && World.GetDistance(v.Position,Game.Player.Character.Position) <= this.varFindHeliMaxDistance)
 					{
 						isFound = true;
 						findedHeli = v;

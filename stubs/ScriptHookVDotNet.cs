@@ -118,6 +118,7 @@ namespace GTA
 
 	public class Ped : Entity
 	{
+		public Vehicle CurrentVehicle { get; internal set; }
 	}
 
 	public class Vehicle : Entity
@@ -193,6 +194,11 @@ namespace GTA
 					Game.Player.WantedLevel = number;
 				else if (words.Length == 5 && words[0] == "spawn" && float.TryParse(words[2], out x) && float.TryParse(words[3], out y) && float.TryParse(words[4], out z))
 					World.vehicles.Add(new Vehicle { DisplayName = words[1], Position = new Vector3(x, y, z) });
+				else if (words.Length == 1 && words[0] == "enter" && World.vehicles.Count > 0)
+				{
+					Game.Player.Character.CurrentVehicle = World.vehicles.Last();
+					Game.Player.Character.Position = World.vehicles.Last().Position;
+				}
 				else if (words.Length == 1 && Enum.TryParse(words[0], out key) && Enum.IsDefined(typeof(Keys), key))
 				{
 					scripts.ForEach(script => script.Press(key));

@@ -60,7 +60,7 @@ public class LesterFastActionsTests
 	[InlineData("Up", "Buzzard", "Dodo", 8000, "helicopter")]
 	public void FindsAVehicleOfItsKindWithinTheDistance(string move, string model, string other, int cost, string kind)
 	{
-		string output = Play("", "money " + (cost - 1) + "\nspawn " + model + " 20000 0 0\nspawn " + other + " 1 1 0\nNumPad9\n" + move
+		string output = Play("", "money " + (cost - 1) + "\nspawn " + model + " 0 0 0\nenter\nspawn " + model + " 20000 0 0\nspawn " + other + " 1 1 0\nNumPad9\n" + move
 			+ "\nReturn\nmoney " + cost + "\nReturn\nspawn " + model + " 40 30 0\nReturn");
 		Assert.Contains("Subtitle: Lester: You need ~g~$" + cost + "~w~ to find a " + kind + ".", output);
 		Assert.Contains("Subtitle: Lester: Sorry there are ~r~not " + kind + "s~w~ near you position.", output);
