@@ -95,13 +95,13 @@ namespace LesterFastActions
 				float findplanemaxdistance = Config.GetValue<float>("Settings","FindPlaneMaxDistance",10000);
 				float findhelimaxdistance = Config.GetValue<float>("Settings","FindHeliMaxDistance",10000);
 				
-				this.varWantedLevelCost = wantedlevelcost; //Value1
-				this.varFindBoatCost = findboatcost; //Value2
-				this.varFindPlaneCost = findplanecost; //Value3
-				this.varFindHeliCost = findhelicost; //Value4
-				this.varFindBoatMaxDistance = findboatmaxdistance; //Value5
-				this.varFindPlaneMaxDistance = findplanemaxdistance; //Value6
-				this.varFindHeliMaxDistance = findhelimaxdistance; //Value7
+				this.varWantedLevelCost = wantedlevelcost;
+				this.varFindBoatCost = findboatcost;
+				this.varFindPlaneCost = findplanecost;
+				this.varFindHeliCost = findhelicost;
+				this.varFindBoatMaxDistance = findboatmaxdistance;
+				this.varFindPlaneMaxDistance = findplanemaxdistance;
+				this.varFindHeliMaxDistance = findhelimaxdistance;
 				
 			}
 			catch(Exception)
